@@ -1,0 +1,9 @@
+namespace MSPANotify
+{
+    /// <summary>
+    /// Has no members, so it carries no state or behaviour.
+    /// </summary>
+    class CheckForFullScreen
+    {
+    }
+}
