@@ -18,8 +18,7 @@ namespace MSPANotify
         private static void mi_Click(Object sender, EventArgs e)
         {
 
-            // The flag keeps a second about box from opening. This handler sets it but never
-            // clears it.
+            // The flag keeps a second about box from opening; the box clears it when it closes.
             if (!Properties.Settings.Default.aboutBoxIsActive)
             {
 

@@ -17,7 +17,7 @@ namespace MSPANotify
             {
                 MenuItems =
                 {
-                    MSPATimerLabel.TimerLabel(), "-",
+                    MSPATimerLabel.TimerLabel(), MSPATimerMenu.TimerMenu(), "-",
                     MSPAAboutMenuItem.About(),
                     MSPACustomBrowser.BrowserBrowse(),
                     MSPACustomMacro.Custom(),

@@ -95,8 +95,8 @@ namespace MSPANotify
         public static void bgw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             var indArray = (int[])e.Result;
-            // Every check resets the interval to one minute, whatever interval was picked.
-            var time = new TimeSpan(0, 0, 1, 0);
+            // The next check comes after the interval picked in "Check every:".
+            var time = Settings.Default.TimerInterval;
             MSPA.ti.Interval = (int)time.TotalMilliseconds;
             MSPA.ni.NotifyIcon.ContextMenu.MenuItems[indArray[2]].Text = "Check Now";
             MSPA.ni.NotifyIcon.ContextMenu.MenuItems[indArray[2]].Enabled = true;
@@ -135,7 +135,7 @@ namespace MSPANotify
             //When the above thread is completed, the timer, which will have been stopped after the user clicked, will restart
             //along with the stopwatch
 
-            var time = new TimeSpan(0, 0, 1, 0);
+            var time = Settings.Default.TimerInterval;
             MSPA.ti.Interval = (int)time.TotalMilliseconds;
             MSPA.ni.NotifyIcon.ContextMenu.MenuItems[indArray[2]].Text = "Check Now";
             MSPA.ni.NotifyIcon.ContextMenu.MenuItems[indArray[2]].Enabled = true;

@@ -26,6 +26,20 @@ namespace MSPANotify
     }
 
     /// <summary>
+    /// One Random per thread, so Shuffle can run on several threads at once.
+    /// </summary>
+    internal static class ThreadSafeRandom
+    {
+        [System.ThreadStatic]
+        private static System.Random _local;
+
+        public static System.Random ThisThreadsRandom
+        {
+            get { return _local ?? (_local = new System.Random(System.Guid.NewGuid().GetHashCode())); }
+        }
+    }
+
+    /// <summary>
     /// Holds one image and sound pairing. It cannot be changed after construction, and
     /// ResourceImage is null unless it is given.
     /// </summary>

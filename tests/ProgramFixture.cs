@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace MSPANotify.Tests
+{
+    /// <summary>
+    /// Starts the notifier once for all tests through its own entry point, MSPA.Main, on an STA
+    /// thread whose message loop the tests post their UI work to. The fixed URLs are answered by
+    /// an HttpListener on loopback that stands as the web proxy.
+    /// </summary>
+    public class ProgramFixture
+    {
+        private static Control ui;
+
+        /// <summary>Path to body; a missing path answers 404.</summary>
+        public static readonly Dictionary<string, string> Site = new Dictionary<string, string>
+        {
+            { "/latestpage.txt", "1" },
+            { "/notifier", "<h2><strong>Latest version: -0.5.2.7-</strong></h2><p>Download here: -<a href=\"http://x.example/n.zip\">n</a>-</p>" },
+        };
+
+        public ProgramFixture()
+        {
+            // Settings and the macro folder start empty on every run.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName);
+            Directory.CreateDirectory("Macros");
+            StartSite();
+
+            var ready = new ManualResetEvent(false);
+            var thread = new Thread(() =>
+            {
+                ui = new Control();
+                ui.CreateControl();
+                ready.Set();
+                // Running the exe's entry point also makes it the entry assembly, whose
+                // manifest resources MSPASuperIcon reads.
+                AppDomain.CurrentDomain.ExecuteAssembly(typeof(MSPA).Assembly.Location);
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            ready.WaitOne();
+            // No timed check while the tests run; the tests start checks themselves.
+            Run(() => MSPA.ti.Stop());
+        }
+
+        private static void StartSite()
+        {
+            var listener = new HttpListener();
+            int port = 18000 + new Random().Next(1000);
+            listener.Prefixes.Add("http://+:" + port + "/");
+            listener.Start();
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    string body;
+                    lock (Site)
+                    {
+                        Site.TryGetValue(context.Request.Url.AbsolutePath, out body);
+                    }
+                    context.Response.StatusCode = body == null ? 404 : 200;
+                    byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public static void SetPage(string path, string body)
+        {
+            lock (Site)
+            {
+                Site[path] = body;
+            }
+        }
+
+        /// <summary>Runs the action on the program's UI thread and waits for it.</summary>
+        public static void Run(Action action)
+        {
+            ui.Invoke(action);
+        }
+
+        public static T Run<T>(Func<T> func)
+        {
+            return (T)ui.Invoke(func);
+        }
+
+        /// <summary>Waits up to ten seconds for the condition, read on the UI thread.</summary>
+        public static void WaitFor(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!Run(condition))
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(50);
+            }
+        }
+    }
+
+    [CollectionDefinition("Program")]
+    public class ProgramCollection : ICollectionFixture<ProgramFixture>
+    {
+    }
+}

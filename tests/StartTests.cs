@@ -1,0 +1,27 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using Xunit;
+
+namespace MSPANotify.Tests
+{
+    [Collection("Program")]
+    public class StartTests
+    {
+        [Fact]
+        public void StartBuildsTheTrayIconWithItsMenuInOrder()
+        {
+            string[] items = ProgramFixture.Run(() => MSPA.ni.NotifyIcon.ContextMenu.MenuItems.Cast<MenuItem>().Select(mi => mi.Text).ToArray());
+
+            Assert.Equal(new[] { "Check every:", "-", "About the Notifier", "Custom Browser", "Custom Macro", "Check Now", "Fake Check", "DND Mode", "-", "Quit" }, items.Skip(1));
+            Assert.StartsWith("Next Check in: ", items[0]);
+            Assert.True(ProgramFixture.Run(() => MSPA.ni.NotifyIcon.Visible));
+        }
+
+        [Fact]
+        public void CountdownLabelShowsTheTimeLeft()
+        {
+            ProgramFixture.WaitFor(() => Regex.IsMatch(MSPA.ni.NotifyIcon.ContextMenu.MenuItems[0].Text, @"^Next Check in: \d:\d\d:\d\d$"));
+        }
+    }
+}
