@@ -11,27 +11,12 @@ namespace MSPANotify.Tests
     [Collection("Program")]
     public class CheckTests
     {
-        private static Menu.MenuItemCollection Items
-        {
-            get { return MSPA.ni.NotifyIcon.ContextMenu.MenuItems; }
-        }
-
-        private static MenuItem Item(string text)
-        {
-            return Items.Cast<MenuItem>().First(mi => mi.Text == text);
-        }
-
-        private static bool MacroFormOpen()
-        {
-            return Application.OpenForms.Cast<Form>().Any(f => f.Text == "MacroForm");
-        }
-
         [Fact]
         public void CheckEveryIsSavedAndOutlastsTheNextCheck()
         {
             Settings.Default.lastPage = 1;
             ProgramFixture.SetPage("/latestpage.txt", "1");
-            MenuItem timerMenu = ProgramFixture.Run(() => Item("Check every:"));
+            MenuItem timerMenu = ProgramFixture.Run(() => ProgramFixture.Item("Check every:"));
             try
             {
                 ProgramFixture.Run(() => timerMenu.MenuItems[1].PerformClick());
@@ -40,8 +25,8 @@ namespace MSPANotify.Tests
                 Assert.Equal(1, Settings.Default.timerChecked);
                 Assert.Equal(new[] { false, true, false }, timerMenu.MenuItems.Cast<MenuItem>().Select(mi => mi.Checked));
 
-                ProgramFixture.Run(() => Item("Check Now").PerformClick());
-                ProgramFixture.WaitFor(() => !Settings.Default.currentlyChecking && !MacroFormOpen());
+                ProgramFixture.Run(() => ProgramFixture.Item("Check Now").PerformClick());
+                ProgramFixture.WaitFor(() => !Settings.Default.currentlyChecking && ProgramFixture.OpenForms("MacroForm").Length == 0);
                 Assert.Equal(300000, ProgramFixture.Run(() => MSPA.ti.Interval));
             }
             finally
@@ -64,7 +49,7 @@ namespace MSPANotify.Tests
                 // No macros and no DND: the alert is the green icon.
                 Assert.Equal(Resources.green.GetPixel(8, 8), ProgramFixture.Run(() => MSPA.ni.Icon.ToBitmap().GetPixel(8, 8)));
                 Assert.Equal(3600000, ProgramFixture.Run(() => MSPA.ti.Interval));
-                Assert.True(ProgramFixture.Run(() => Item("Check Now").Enabled && Item("Fake Check").Enabled));
+                Assert.True(ProgramFixture.Run(() => ProgramFixture.Item("Check Now").Enabled && ProgramFixture.Item("Fake Check").Enabled));
             }
             finally
             {
@@ -78,12 +63,12 @@ namespace MSPANotify.Tests
         public void CheckNowWithoutAnUpdateShowsNopeForThreeSeconds()
         {
             Settings.Default.lastPage = 1;
-            ProgramFixture.Run(() => Item("Check Now").PerformClick());
+            ProgramFixture.Run(() => ProgramFixture.Item("Check Now").PerformClick());
 
-            ProgramFixture.WaitFor(MacroFormOpen);
-            ProgramFixture.WaitFor(() => !MacroFormOpen());
+            ProgramFixture.WaitFor(() => ProgramFixture.OpenForms("MacroForm").Length == 1);
+            ProgramFixture.WaitFor(() => ProgramFixture.OpenForms("MacroForm").Length == 0);
             Assert.Equal(1, Settings.Default.lastPage);
-            Assert.True(ProgramFixture.Run(() => Item("Check Now").Enabled));
+            Assert.True(ProgramFixture.Run(() => ProgramFixture.Item("Check Now").Enabled));
             ProgramFixture.Run(() => MSPA.ti.Stop());
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -80,6 +81,25 @@ namespace MSPANotify.Tests
             {
                 Site[path] = body;
             }
+        }
+
+        /// <summary>The tray menu's item with this text; read it on the UI thread.</summary>
+        public static MenuItem Item(string text)
+        {
+            return MSPA.ni.NotifyIcon.ContextMenu.MenuItems.Cast<MenuItem>().First(mi => mi.Text == text);
+        }
+
+        public static Form[] OpenForms(string text)
+        {
+            return Run(() => Application.OpenForms.Cast<Form>().Where(f => f.Text == text).ToArray());
+        }
+
+        /// <summary>Closes the pop-ups once they have faded in; a fade-out started earlier never ends.</summary>
+        public static void CloseMacroForms()
+        {
+            WaitFor(() => OpenForms("MacroForm").All(f => f.Opacity >= 1));
+            Run(MSPACallMacro.CloseAllForms);
+            WaitFor(() => OpenForms("MacroForm").Length == 0);
         }
 
         /// <summary>Runs the action on the program's UI thread and waits for it.</summary>

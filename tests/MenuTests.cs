@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using MSPANotify.Properties;
+using Xunit;
+
+namespace MSPANotify.Tests
+{
+    [Collection("Program")]
+    public class MenuTests
+    {
+        private static Color IconPixel()
+        {
+            return ProgramFixture.Run(() => MSPA.ni.Icon.ToBitmap().GetPixel(8, 8));
+        }
+
+        /// <summary>A folder holding an image of the given size and a sound file for each name.</summary>
+        private static string MacroFolder(Size size, params string[] names)
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            foreach (string name in names)
+            {
+                using (var image = new Bitmap(size.Width, size.Height))
+                {
+                    image.Save(Path.Combine(dir, name + ".png"), ImageFormat.Png);
+                }
+                File.WriteAllText(Path.Combine(dir, name + ".WAV"), "sound");
+            }
+            return dir;
+        }
+
+        private static void Click(Control control, MouseButtons button)
+        {
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(control, new object[] { new MouseEventArgs(button, 1, 5, 5, 0) });
+        }
+
+        [Fact]
+        public void DndModeTogglesAndTurnsTheAlertIntoTheGreenIcon()
+        {
+            MenuItem dnd = ProgramFixture.Run(() => ProgramFixture.Item("DND Mode"));
+
+            ProgramFixture.Run(() => dnd.PerformClick());
+            Assert.True(Settings.Default.dndModeOn);
+            Assert.True(dnd.Checked);
+            Assert.Equal(Resources.red.GetPixel(8, 8), IconPixel());
+
+            ProgramFixture.Run(MSPACallMacro.Call);
+            Assert.Equal(Resources.green.GetPixel(8, 8), IconPixel());
+
+            ProgramFixture.Run(() => dnd.PerformClick());
+            Assert.False(Settings.Default.dndModeOn);
+            Assert.False(dnd.Checked);
+            Assert.Equal(Resources.black.GetPixel(8, 8), IconPixel());
+        }
+
+        [Fact]
+        public void CustomBrowserClickedWhenSetGoesBackToDefault()
+        {
+            Settings.Default.customBrowser = "/usr/bin/browser";
+            MenuItem browser = ProgramFixture.Run(() => ProgramFixture.Item("Custom Browser"));
+            browser.Checked = true;
+
+            ProgramFixture.Run(() => browser.PerformClick());
+
+            Assert.Equal("default", Settings.Default.customBrowser);
+            Assert.False(browser.Checked);
+        }
+
+        [Fact]
+        public void GenerateRandomMacrosPairsImageAndSoundOfOneName()
+        {
+            Macro macro = GenerateRandomMacros.Generate(new[] { MacroFolder(new Size(4, 4), "x") }).Single();
+
+            Assert.Equal("x.png", Path.GetFileName(macro.ImgString));
+            Assert.Equal("x.WAV", Path.GetFileName(macro.SoundString));
+            Assert.Empty(GenerateRandomMacros.Generate(new[] { MacroFolder(new Size(4, 4)) }));
+        }
+
+        [Fact]
+        public void FakeCheckShowsTheNextMacroThenTheCustomOne()
+        {
+            List<Macro> saved = MSPA.ML;
+            MSPA.ML = GenerateRandomMacros.Generate(new[] { MacroFolder(new Size(30, 20), "a", "b") });
+            Macro second = MSPA.ML[1];
+            try
+            {
+                ProgramFixture.Run(() => ProgramFixture.Item("Fake Check").PerformClick());
+                ProgramFixture.WaitFor(() => ProgramFixture.OpenForms("MacroForm").Length == 1);
+                Assert.Equal(new[] { second }, MSPA.ML);
+                ProgramFixture.CloseMacroForms();
+
+                string custom = MacroFolder(new Size(33, 22), "custom");
+                Settings.Default.customImg = Path.Combine(custom, "custom.png");
+                Settings.Default.customSnd = Path.Combine(custom, "custom.WAV");
+                Settings.Default.useCustomMacro = true;
+                ProgramFixture.Run(MSPACallMacro.Call);
+                ProgramFixture.WaitFor(() => ProgramFixture.OpenForms("MacroForm").Length == 1);
+                Assert.Equal(new Size(33, 22), ProgramFixture.OpenForms("MacroForm")[0].Size);
+                ProgramFixture.CloseMacroForms();
+            }
+            finally
+            {
+                Settings.Default.useCustomMacro = false;
+                MSPA.ML = saved;
+            }
+        }
+
+        [Fact]
+        public void MacroPopupSitsByThePointAndALeftClickOpensTheComicThenFadesOut()
+        {
+            // The chosen browser is a script that writes down the address it is given.
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            string browser = Path.Combine(dir, "browser"), opened = Path.Combine(dir, "opened");
+            File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" > " + opened + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + browser).WaitForExit();
+            Settings.Default.customBrowser = browser;
+            try
+            {
+                WinMacro macro = ProgramFixture.Run(() =>
+                {
+                    var form = new WinMacro(new Macro(string.Empty, string.Empty, Resources.pest_test), new Point(500, 400));
+                    form.Show();
+                    return form;
+                });
+                Assert.Equal(Resources.pest_test.Size, macro.Size);
+                Assert.Equal(new Point(500 - Resources.pest_test.Width / 4, 400 - Resources.pest_test.Height), macro.Location);
+                ProgramFixture.WaitFor(() => macro.Opacity >= 1);
+
+                ProgramFixture.Run(() => Click(macro.Controls[0], MouseButtons.Left));
+                Assert.False(macro.IsDisposed);
+                ProgramFixture.WaitFor(() => macro.IsDisposed);
+                ProgramFixture.WaitFor(() => File.Exists(opened) && File.ReadAllText(opened).Contains("mspaintadventures"));
+            }
+            finally
+            {
+                Settings.Default.customBrowser = "default";
+            }
+        }
+
+        [Fact]
+        public void AboutOpensOneBoxAtATime()
+        {
+            MenuItem about = ProgramFixture.Run(() => ProgramFixture.Item("About the Notifier"));
+
+            ProgramFixture.Run(() => { about.PerformClick(); about.PerformClick(); });
+            Form[] boxes = ProgramFixture.OpenForms("About MSPANotify");
+            Assert.Single(boxes);
+
+            ProgramFixture.Run(() => boxes[0].Close());
+            ProgramFixture.Run(() => about.PerformClick());
+            Form[] again = ProgramFixture.OpenForms("About MSPANotify");
+            Assert.Single(again);
+            ProgramFixture.Run(() => again[0].Close());
+        }
+    }
+}
