@@ -24,6 +24,10 @@ namespace MSPANotify.Tests
                 Assert.Equal(TimeSpan.FromMinutes(5), Settings.Default.TimerInterval);
                 Assert.Equal(1, Settings.Default.timerChecked);
                 Assert.Equal(new[] { false, true, false }, timerMenu.MenuItems.Cast<MenuItem>().Select(mi => mi.Checked));
+                // As the next start reads them, with the defaults saved beside the choice.
+                Settings.Default.Reload();
+                Assert.Equal(TimeSpan.FromMinutes(5), Settings.Default.TimerInterval);
+                Assert.Equal("Macros", Settings.Default.lastMacroDirectory);
 
                 ProgramFixture.Run(() => ProgramFixture.Item("Check Now").PerformClick());
                 ProgramFixture.WaitFor(() => !Settings.Default.currentlyChecking && ProgramFixture.OpenForms("MacroForm").Length == 0);
