@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -51,7 +50,7 @@ namespace MSPANotify.Tests
                 ProgramFixture.WaitFor(() => Settings.Default.lastPage == 2 && !Settings.Default.currentlyChecking);
 
                 // No macros and no DND: the alert is the green icon.
-                Assert.Equal(Resources.green.GetPixel(8, 8), ProgramFixture.Run(() => MSPA.ni.Icon.ToBitmap().GetPixel(8, 8)));
+                Assert.Equal(Resources.green.GetPixel(8, 8), ProgramFixture.IconPixel());
                 Assert.Equal(3600000, ProgramFixture.Run(() => MSPA.ti.Interval));
                 Assert.True(ProgramFixture.Run(() => ProgramFixture.Item("Check Now").Enabled && ProgramFixture.Item("Fake Check").Enabled));
             }

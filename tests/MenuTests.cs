@@ -14,11 +14,6 @@ namespace MSPANotify.Tests
     [Collection("Program")]
     public class MenuTests
     {
-        private static Color IconPixel()
-        {
-            return ProgramFixture.Run(() => MSPA.ni.Icon.ToBitmap().GetPixel(8, 8));
-        }
-
         /// <summary>A folder holding an image of the given size and a sound file for each name.</summary>
         private static string MacroFolder(Size size, params string[] names)
         {
@@ -48,15 +43,15 @@ namespace MSPANotify.Tests
             ProgramFixture.Run(() => dnd.PerformClick());
             Assert.True(Settings.Default.dndModeOn);
             Assert.True(dnd.Checked);
-            Assert.Equal(Resources.red.GetPixel(8, 8), IconPixel());
+            Assert.Equal(Resources.red.GetPixel(8, 8), ProgramFixture.IconPixel());
 
             ProgramFixture.Run(MSPACallMacro.Call);
-            Assert.Equal(Resources.green.GetPixel(8, 8), IconPixel());
+            Assert.Equal(Resources.green.GetPixel(8, 8), ProgramFixture.IconPixel());
 
             ProgramFixture.Run(() => dnd.PerformClick());
             Assert.False(Settings.Default.dndModeOn);
             Assert.False(dnd.Checked);
-            Assert.Equal(Resources.black.GetPixel(8, 8), IconPixel());
+            Assert.Equal(Resources.black.GetPixel(8, 8), ProgramFixture.IconPixel());
         }
 
         [Fact]

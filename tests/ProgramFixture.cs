@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -87,6 +88,11 @@ namespace MSPANotify.Tests
         public static MenuItem Item(string text)
         {
             return MSPA.ni.NotifyIcon.ContextMenu.MenuItems.Cast<MenuItem>().First(mi => mi.Text == text);
+        }
+
+        public static Color IconPixel()
+        {
+            return Run(() => MSPA.ni.Icon.ToBitmap().GetPixel(8, 8));
         }
 
         public static Form[] OpenForms(string text)
