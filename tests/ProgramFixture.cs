@@ -35,18 +35,29 @@ namespace MSPANotify.Tests
             StartSite();
 
             var ready = new ManualResetEvent(false);
+            Exception error = null;
             var thread = new Thread(() =>
             {
-                ui = new Control();
-                ui.CreateControl();
-                ready.Set();
-                // Running the exe's entry point also makes it the entry assembly, whose
-                // manifest resources MSPASuperIcon reads.
-                AppDomain.CurrentDomain.ExecuteAssembly(typeof(MSPA).Assembly.Location);
+                // The test host keeps running when a thread dies, so a failed start is handed on.
+                try
+                {
+                    ui = new Control();
+                    ui.CreateControl();
+                    ready.Set();
+                    // Running the exe's entry point also makes it the entry assembly, whose
+                    // manifest resources MSPASuperIcon reads.
+                    AppDomain.CurrentDomain.ExecuteAssembly(typeof(MSPA).Assembly.Location);
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                    ready.Set();
+                }
             }) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             ready.WaitOne();
+            Assert.Null(error);
             // No timed check while the tests run; the tests start checks themselves.
             Run(() => MSPA.ti.Stop());
         }
@@ -108,15 +119,21 @@ namespace MSPANotify.Tests
             WaitFor(() => OpenForms("MacroForm").Length == 0);
         }
 
-        /// <summary>Runs the action on the program's UI thread and waits for it.</summary>
+        /// <summary>Runs the action on the program's UI thread and waits up to a minute for it.</summary>
         public static void Run(Action action)
         {
-            ui.Invoke(action);
+            Run<object>(() => { action(); return null; });
         }
 
         public static T Run<T>(Func<T> func)
         {
-            return (T)ui.Invoke(func);
+            if (!ui.InvokeRequired)
+            {
+                return func();
+            }
+            IAsyncResult result = ui.BeginInvoke(func);
+            Assert.True(result.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(1)), "the UI thread is blocked");
+            return (T)ui.EndInvoke(result);
         }
 
         /// <summary>Waits up to ten seconds for the condition, read on the UI thread.</summary>
