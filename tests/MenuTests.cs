@@ -17,7 +17,7 @@ namespace MSPANotify.Tests
         /// <summary>A folder holding an image of the given size and a sound file for each name.</summary>
         private static string MacroFolder(Size size, params string[] names)
         {
-            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            string dir = ProgramFixture.NewFolder();
             foreach (string name in names)
             {
                 using (var image = new Bitmap(size.Width, size.Height))
@@ -110,7 +110,7 @@ namespace MSPANotify.Tests
         public void MacroPopupSitsByThePointAndALeftClickOpensTheComicThenFadesOut()
         {
             // The chosen browser is a script that writes down the address it is given.
-            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            string dir = ProgramFixture.NewFolder();
             string browser = Path.Combine(dir, "browser"), opened = Path.Combine(dir, "opened");
             File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" > " + opened + "\n");
             System.Diagnostics.Process.Start("chmod", "+x " + browser).WaitForExit();

@@ -30,7 +30,7 @@ namespace MSPANotify.Tests
         public ProgramFixture()
         {
             // Settings and the macro folder start empty on every run.
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", NewFolder());
             Directory.CreateDirectory("Macros");
             StartSite();
 
@@ -85,6 +85,12 @@ namespace MSPANotify.Tests
                     context.Response.Close();
                 }
             }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>A new empty folder under the temporary folder.</summary>
+        public static string NewFolder()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
         }
 
         public static void SetPage(string path, string body)
