@@ -86,7 +86,7 @@ namespace MSPANotify
                     }
                 }
             }
-            else if (imgs.Count < snds.Count || (imgs.Count < snds.Count && imgs.Count != 0 && snds.Count != 0))   // if Snds has more then Imgs
+            else if (imgs.Count < snds.Count || (imgs.Count == snds.Count && imgs.Count != 0 && snds.Count != 0))   // if Snds has as many or more then Imgs
             {
                 for (int i = snds.Count - 1; i >= 0; i--)
                 {
@@ -101,6 +101,7 @@ namespace MSPANotify
                             returnMacros.Add(new Macro(img, snd));
                             imgs.RemoveAt(x);
                             snds.RemoveAt(i);
+                            break;  // this sound is taken, so another image of its name stays for the second iteration
                         }
                     }
                 }

@@ -11,6 +11,7 @@ namespace MSPANotify
 
             MenuItem mi = new MenuItem("Custom Browser");
             mi.Tag = "CustomBrowse";
+            mi.Checked = Properties.Settings.Default.customBrowser != "default";
             mi.Click += new EventHandler(mi_Click);
             return mi;
 

@@ -58,8 +58,8 @@ namespace MSPANotify.Tests
         public void CustomBrowserClickedWhenSetGoesBackToDefault()
         {
             Settings.Default.customBrowser = "/usr/bin/browser";
-            MenuItem browser = ProgramFixture.Run(() => ProgramFixture.Item("Custom Browser"));
-            browser.Checked = true;
+            MenuItem browser = ProgramFixture.Run(MSPACustomBrowser.BrowserBrowse);
+            Assert.True(browser.Checked);
 
             ProgramFixture.Run(() => browser.PerformClick());
 
@@ -71,9 +71,16 @@ namespace MSPANotify.Tests
         public void GenerateRandomMacrosPairsImageAndSoundOfOneName()
         {
             Macro macro = GenerateRandomMacros.Generate(new[] { MacroFolder(new Size(4, 4), "x") }).Single();
+            List<Macro> macros = GenerateRandomMacros.Generate(new[] { MacroFolder(new Size(4, 4), "a", "b", "c", "d", "e", "f") });
+            string twoImages = MacroFolder(new Size(4, 4), "a", "b");
+            File.Move(Path.Combine(twoImages, "b.png"), Path.Combine(twoImages, "a.gif"));
+            List<Macro> oneSoundEach = GenerateRandomMacros.Generate(new[] { twoImages });
 
             Assert.Equal("x.png", Path.GetFileName(macro.ImgString));
             Assert.Equal("x.WAV", Path.GetFileName(macro.SoundString));
+            Assert.Equal(6, macros.Count);
+            Assert.All(macros, m => Assert.Equal(Path.GetFileNameWithoutExtension(m.ImgString), Path.GetFileNameWithoutExtension(m.SoundString)));
+            Assert.Equal(new[] { "a.WAV", "b.WAV" }, oneSoundEach.Select(m => Path.GetFileName(m.SoundString)).OrderBy(n => n));
             Assert.Empty(GenerateRandomMacros.Generate(new[] { MacroFolder(new Size(4, 4)) }));
         }
 
