@@ -78,7 +78,8 @@ namespace MSPANotify
         // use this if your code can land on the thread of the form that needs to be closed
         public static void CloseAllForms()
         {
-            foreach (Form form in Application.OpenForms)
+            // A copy, as a form that closes at once leaves OpenForms during the loop.
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
                 // Pop-ups are found by their title text, so a form with any other title is left
                 // open.

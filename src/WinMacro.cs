@@ -136,9 +136,12 @@ namespace MSPANotify {
 
                         // The lambda captures t1 so the timer starts only when the form loads.
                         Load += (sender1, e1) => WinMacro_Load(sender1, e1, ref t1);
+                        // The form is disposed once it closes, so the fade-in stops then.
+                        FormClosed += (sender1, e1) => t1.Stop();
             }
 
             FormClosing += WinMacro_FormClosing;
+            FormClosed += WinMacro_FormClosed;
 
             GC.Collect();
         }// WinMacro constructor
@@ -204,7 +207,7 @@ namespace MSPANotify {
         }
 
         /// <summary>
-        /// This handler is never attached to FormClosed.
+        /// Stops the sound and disposes the children and the form however the pop-up was closed.
         /// </summary>
         private void WinMacro_FormClosed(object sender, FormClosedEventArgs e) {
             foreach(Control child in Controls) {

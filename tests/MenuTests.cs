@@ -114,6 +114,33 @@ namespace MSPANotify.Tests
         }
 
         [Fact]
+        public void AlertOverAPopupThatClosesAtOnceShowsTheNewPopup()
+        {
+            List<Macro> saved = MSPA.ML;
+            MSPA.ML = GenerateRandomMacros.Generate(new[] { MacroFolder(new Size(30, 20), "a") });
+            try
+            {
+                // Asked to close once while it fades in, the old pop-up closes at once when the
+                // alert closes it.
+                ProgramFixture.Run(() =>
+                {
+                    var old = new WinMacro(new Macro(string.Empty, string.Empty, Resources.pest_test));
+                    old.Show();
+                    old.Close();
+                    MSPACallMacro.Call();
+                });
+                ProgramFixture.WaitFor(() => ProgramFixture.OpenForms("MacroForm").Length == 1);
+                Form popup = ProgramFixture.OpenForms("MacroForm")[0];
+                ProgramFixture.CloseMacroForms();
+                Assert.True(popup.IsDisposed);
+            }
+            finally
+            {
+                MSPA.ML = saved;
+            }
+        }
+
+        [Fact]
         public void MacroPopupSitsByThePointAndALeftClickOpensTheComicThenFadesOut()
         {
             // The chosen browser is a script that writes down the address it is given.
