@@ -46,13 +46,14 @@ namespace MSPANotify
             snds.Shuffle();
 
 
+            // The longer list is cut to the length of the shorter, as each image takes one sound.
             if (imgs.Count > snds.Count)    // if Imgs has more then Snds
             {
-                imgs.RemoveRange(0, imgs.Count - 1);
+                imgs.RemoveRange(0, imgs.Count - snds.Count);
             }
             else if (imgs.Count < snds.Count)   // is Snds has more then Imgs
             {
-                snds.RemoveRange(0, snds.Count - 1);
+                snds.RemoveRange(0, snds.Count - imgs.Count);
             }
 
 

@@ -35,6 +35,11 @@ namespace MSPANotify
             var mi = (MenuItem)sender;
             if (!mi.Checked)
             {
+                // A click while the pickers of an earlier one are still open is ignored.
+                if (bgw.IsBusy)
+                {
+                    return;
+                }
                 // The handler is attached per click and detached at the end of bgw_DoWork so it
                 // never runs twice for one click.
                 bgw.DoWork += new DoWorkEventHandler(bgw_DoWork);

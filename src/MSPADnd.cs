@@ -77,9 +77,13 @@ namespace MSPANotify
         {
             MSPA.ni.Icon = MSPA.ni.Icon = Icon.FromHandle(Resources.green.GetHicon());
 
-            // These handlers are added on every call; only MouseDown removes itself.
+            // Each handler is taken off before it is added, so however many updates come the
+            // next click runs it once; only MouseDown removes itself.
+            MSPA.ni.NotifyIcon.MouseClick -= ni_MouseClick;
             MSPA.ni.NotifyIcon.MouseClick += new MouseEventHandler(ni_MouseClick);
+            MSPA.ni.NotifyIcon.MouseDoubleClick -= ni_MouseDoubleClick;
             MSPA.ni.NotifyIcon.MouseDoubleClick += new MouseEventHandler(ni_MouseDoubleClick);
+            MSPA.ni.NotifyIcon.MouseDown -= ni_MouseDown;
             MSPA.ni.NotifyIcon.MouseDown += new MouseEventHandler(ni_MouseDown);
 
         }

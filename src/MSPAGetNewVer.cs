@@ -120,8 +120,9 @@ namespace MSPANotify
 
             MSPA.log.Debug("Checking for new version at: " + URL);
 
-            if (int.Parse(System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString().Replace(@".", @""))
-                < int.Parse(@ver[0].Replace(@".", @""))
+            // Compared part by part, so 0.4.9.10 is older than 0.5.2.7 and 0.5.3 is newer.
+            if (System.Reflection.Assembly.GetExecutingAssembly().GetName().Version
+                < new Version(@ver[0])
                 )
             {
 
@@ -168,16 +169,22 @@ namespace MSPANotify
                     // Reports only the time taken to open the reader; the body is read after this
                     // line.
                     MSPA.log.Debug("Html download took " + performance.Result + @", now reading and parsing");
-                    string strContent = sr.ReadToEnd();
+                    // Closed also when a marker is missing and GetBetween throws.
+                    try
+                    {
+                        string strContent = sr.ReadToEnd();
 
-                    verTxt[0] = GetBetween(strContent, @"Latest version: -", @"-", 1, false);
-                    verTxt[1] = GetBetween(strContent, @"<p>Download here: -<a href=""", @""">", 1, false);
+                        verTxt[0] = GetBetween(strContent, @"Latest version: -", @"-", 1, false);
+                        verTxt[1] = GetBetween(strContent, @"<p>Download here: -<a href=""", @""">", 1, false);
 
-                    MSPA.log.Debug(@"Latest version is " + verTxt[0]);
-                    MSPA.log.Debug(@"Download at : " + verTxt[1]);
-
-                    resp.Close();
-                    sr.Close();
+                        MSPA.log.Debug(@"Latest version is " + verTxt[0]);
+                        MSPA.log.Debug(@"Download at : " + verTxt[1]);
+                    }
+                    finally
+                    {
+                        resp.Close();
+                        sr.Close();
+                    }
                 }
 
                 return verTxt;

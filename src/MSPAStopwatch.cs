@@ -32,6 +32,8 @@ namespace MSPANotify
             bgw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgw_RunWorkerCompleted);
             // this allows us to be able to stop our background thread
             bgw.WorkerSupportsCancellation = true;
+            // the countdown text goes to the UI thread through ReportProgress
+            bgw.WorkerReportsProgress = true;
 
             //Assign the function that will run on the new thread
             bgw.DoWork += bgw_DoWork;
@@ -46,6 +48,8 @@ namespace MSPANotify
 
             // Item 0 of the context menu is taken to be the countdown label.
             ContextMenu cm = MSPA.ni.NotifyIcon.ContextMenu;
+            // Raised on the thread that started the worker, so the label is set on the UI thread.
+            bgw.ProgressChanged += (sender1, e1) => cm.MenuItems[0].Text = (string)e1.UserState;
 
             MSPA.log.Debug(@"Stopwatch Started");
             // Polls once a second for the whole run; nothing shown ever sets _notExiting to false.
@@ -67,8 +71,7 @@ namespace MSPANotify
                     span = span.Subtract(sw.Elapsed);
                     sb.Append(string.Format(@"{0:h\:mm\:ss}", span));
 
-                    // Sets menu text from the worker thread, not the UI thread.
-                    cm.MenuItems[0].Text = sb.ToString();
+                    bgw.ReportProgress(0, sb.ToString());
                 }
 
                 Thread.Sleep(1000);

@@ -21,7 +21,8 @@ namespace MSPANotify
             // Starts as the black idle icon; DND mode may turn it red once startup completes.
             SuperNotifyIcon ni = new SuperNotifyIcon { NotifyIcon = { Icon = ChangeIcon("black.png"), Visible = true } };
 
-            ni.NotifyIcon.Disposed += new EventHandler(NotifyIcon_Disposed);
+            // Handed the SuperNotifyIcon, as the sender of Disposed is the inner NotifyIcon.
+            ni.NotifyIcon.Disposed += (sender, e) => NotifyIcon_Disposed(ni, e);
 
            MSPA.log.Debug("Adding Context Menu to Icon");
            ni.NotifyIcon.ContextMenu = MSPAContextMenu.Context();
@@ -31,8 +32,7 @@ namespace MSPANotify
 
 
         /// <summary>
-        /// The sender of Disposed is the NotifyIcon, so casting it to SuperNotifyIcon throws and
-        /// the catch logs the error.
+        /// Hides the disposed NotifyIcon and releases the SuperNotifyIcon that holds it.
         /// </summary>
         static void NotifyIcon_Disposed(object sender, EventArgs e)
         {

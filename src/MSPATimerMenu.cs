@@ -85,15 +85,15 @@ namespace MSPANotify
             MSPA.log.Debug("Stopwatch time has been changed from: " + MSPA.sw.Elapsed.ToString(@"h\:mm\:ss",
                                                                                         System.Globalization.CultureInfo.CurrentCulture));
             // Takes the time left in the new interval: 5 minutes with 2 elapsed gives a 3-minute
-            // interval. If more has elapsed it becomes the overshoot; if equal it is the full
-            // span.
+            // interval. If more has elapsed the check is due, so it comes at once; if equal it is
+            // the full span.
             if (itempan > MSPA.sw.Elapsed)
             {
                 itempan = itempan.Subtract(MSPA.sw.Elapsed);
             }
             else if (itempan < MSPA.sw.Elapsed)
             {
-                itempan = MSPA.sw.Elapsed.Subtract(itempan);
+                itempan = TimeSpan.FromMilliseconds(1);
             }
 
             MSPA.log.Debug(" to " + MSPA.sw.Elapsed.ToString(@"h\:mm\:ss",

@@ -81,10 +81,20 @@ namespace MSPANotify
             // e.Argument below.
             int[] indArray = (int[])e.Result;
 
-            bool isUpdated = Update();
-            if (isUpdated)
+            // A check that throws counts as no update, so RunWorkerCompleted can still read the
+            // indexes, restore the menu and restart the timer.
+            bool isUpdated = false;
+            try
             {
-                MSPACallMacro.Call();
+                isUpdated = Update();
+                if (isUpdated)
+                {
+                    MSPACallMacro.Call();
+                }
+            }
+            catch (Exception ex)
+            {
+                MSPA.log.Error(ex);
             }
 
             isChecked = isUpdated;

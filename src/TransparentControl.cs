@@ -90,9 +90,12 @@ public class TransparentControl : Control
                 var f = new StringFormat();
                 f.Alignment = StringAlignment.Center;
                 f.LineAlignment = StringAlignment.Center;
-                graphics.DrawString(_caption, new Font("Courier New", 12, FontStyle.Bold),
+                var font = new Font("Courier New", 12, FontStyle.Bold);
+                graphics.DrawString(_caption, font,
                                     Brushes.Black, new RectangleF(0, 0, Width - 5, Height - 10),
                                     f);
+                font.Dispose();
+                f.Dispose();
             }
             ImageAnimator.UpdateFrames(_image);
 
@@ -133,6 +136,9 @@ public class TransparentControl : Control
         graphics.SmoothingMode = SmoothingMode.AntiAlias;
         graphics.CompositingQuality = CompositingQuality.HighQuality;
         graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+        // Nothing draws on the buffer, and OnPaint takes the paint's own graphics.
+        graphics.Dispose();
+        buffer.Dispose();
 
         RecreateHandle();
         // Runs once only, so later resizes keep the first layout.
@@ -165,6 +171,11 @@ public class TransparentControl : Control
         if (disposing && components != null)
         {
             components.Dispose();
+        }
+        // The animator would otherwise keep invalidating the disposed control.
+        if (disposing && _image != null)
+        {
+            ImageAnimator.StopAnimate(_image, onFrameChangedHandler);
         }
         base.Dispose(disposing);
     }

@@ -109,6 +109,7 @@ namespace MSPANotify {
                                 TransparencyKey = BackColor;
                             }//else-if
                         }//else
+                        bitmap.Dispose();
 
                         Size = box.Image.Size;
                         // Manual start position is required, or Windows would ignore the Location

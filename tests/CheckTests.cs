@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MSPANotify.Properties;
 using Xunit;
@@ -31,6 +33,15 @@ namespace MSPANotify.Tests
                 ProgramFixture.Run(() => ProgramFixture.Item("Check Now").PerformClick());
                 ProgramFixture.WaitFor(() => !Settings.Default.currentlyChecking && ProgramFixture.OpenForms("MacroForm").Length == 0);
                 Assert.Equal(300000, ProgramFixture.Run(() => MSPA.ti.Interval));
+
+                // Fifty minutes into the count, one minute is already over: the check comes at once.
+                FieldInfo elapsed = typeof(Stopwatch).GetField("elapsed", BindingFlags.NonPublic | BindingFlags.Instance);
+                ProgramFixture.Run(() =>
+                {
+                    elapsed.SetValue(MSPA.sw, (long)elapsed.GetValue(MSPA.sw) + 50 * 60 * Stopwatch.Frequency);
+                    timerMenu.MenuItems[0].PerformClick();
+                });
+                ProgramFixture.WaitFor(() => !Settings.Default.currentlyChecking && MSPA.ti.Interval == 60000);
             }
             finally
             {
@@ -52,6 +63,13 @@ namespace MSPANotify.Tests
                 // No macros and no DND: the alert is the green icon.
                 Assert.Equal(Resources.green.GetPixel(8, 8), ProgramFixture.IconPixel());
                 Assert.Equal(3600000, ProgramFixture.Run(() => MSPA.ti.Interval));
+                Assert.True(ProgramFixture.Run(() => ProgramFixture.Item("Check Now").Enabled && ProgramFixture.Item("Fake Check").Enabled));
+
+                // A page that isn't a number fails the check, which still restores the menu and the timer.
+                ProgramFixture.SetPage("/latestpage.txt", "");
+                ProgramFixture.Run(() => { MSPA.ti.Interval = 1; MSPA.ti.Start(); });
+                ProgramFixture.WaitFor(() => !Settings.Default.currentlyChecking && MSPA.ti.Interval == 3600000);
+                Assert.Equal(2, Settings.Default.lastPage);
                 Assert.True(ProgramFixture.Run(() => ProgramFixture.Item("Check Now").Enabled && ProgramFixture.Item("Fake Check").Enabled));
             }
             finally
@@ -121,6 +139,10 @@ namespace MSPANotify.Tests
                 var newer = MSPAGetNewVer.checkForNewVer();
                 Assert.True(newer.Updated);
                 Assert.Equal("http://x.example/n.zip", newer.URL);
+
+                // Compared part by part, not as the digits run together.
+                ProgramFixture.SetPage("/notifier", own.Replace("0.5.2.7", "0.4.9.10"));
+                Assert.False(MSPAGetNewVer.checkForNewVer().Updated);
             }
             finally
             {

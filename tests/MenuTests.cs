@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using MSPANotify.Properties;
 using Xunit;
@@ -35,23 +36,48 @@ namespace MSPANotify.Tests
                 .Invoke(control, new object[] { new MouseEventArgs(button, 1, 5, 5, 0) });
         }
 
+        /// <summary>Makes the chosen browser a script that adds each address it is given to the returned file.</summary>
+        private static string RecordingBrowser()
+        {
+            string dir = ProgramFixture.NewFolder();
+            string browser = Path.Combine(dir, "browser"), opened = Path.Combine(dir, "opened");
+            File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" >> " + opened + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + browser).WaitForExit();
+            Settings.Default.customBrowser = browser;
+            return opened;
+        }
+
         [Fact]
         public void DndModeTogglesAndTurnsTheAlertIntoTheGreenIcon()
         {
             MenuItem dnd = ProgramFixture.Run(() => ProgramFixture.Item("DND Mode"));
+            string opened = RecordingBrowser();
+            try
+            {
+                ProgramFixture.Run(() => dnd.PerformClick());
+                Assert.True(Settings.Default.dndModeOn);
+                Assert.True(dnd.Checked);
+                Assert.Equal(Resources.red.GetPixel(8, 8), ProgramFixture.IconPixel());
 
-            ProgramFixture.Run(() => dnd.PerformClick());
-            Assert.True(Settings.Default.dndModeOn);
-            Assert.True(dnd.Checked);
-            Assert.Equal(Resources.red.GetPixel(8, 8), ProgramFixture.IconPixel());
+                // Two alerts before the click: the click opens the comic once and the icon goes red.
+                ProgramFixture.Run(() => { MSPACallMacro.Call(); MSPACallMacro.Call(); });
+                Assert.Equal(Resources.green.GetPixel(8, 8), ProgramFixture.IconPixel());
+                ProgramFixture.Run(() => typeof(NotifyIcon).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(MSPA.ni.NotifyIcon, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) }));
+                Assert.Equal(Resources.red.GetPixel(8, 8), ProgramFixture.IconPixel());
+                ProgramFixture.WaitFor(() => File.Exists(opened));
+                Thread.Sleep(1000);
+                Assert.Single(File.ReadAllLines(opened));
 
-            ProgramFixture.Run(MSPACallMacro.Call);
-            Assert.Equal(Resources.green.GetPixel(8, 8), ProgramFixture.IconPixel());
-
-            ProgramFixture.Run(() => dnd.PerformClick());
-            Assert.False(Settings.Default.dndModeOn);
-            Assert.False(dnd.Checked);
-            Assert.Equal(Resources.black.GetPixel(8, 8), ProgramFixture.IconPixel());
+                ProgramFixture.Run(() => dnd.PerformClick());
+                Assert.False(Settings.Default.dndModeOn);
+                Assert.False(dnd.Checked);
+                Assert.Equal(Resources.black.GetPixel(8, 8), ProgramFixture.IconPixel());
+            }
+            finally
+            {
+                Settings.Default.customBrowser = "default";
+            }
         }
 
         [Fact]
@@ -81,6 +107,12 @@ namespace MSPANotify.Tests
             Assert.Equal(6, macros.Count);
             Assert.All(macros, m => Assert.Equal(Path.GetFileNameWithoutExtension(m.ImgString), Path.GetFileNameWithoutExtension(m.SoundString)));
             Assert.Equal(new[] { "a.WAV", "b.WAV" }, oneSoundEach.Select(m => Path.GetFileName(m.SoundString)).OrderBy(n => n));
+            // Two images more than sounds: every sound still gets an image.
+            string moreImages = MacroFolder(new Size(4, 4), "a", "b", "c");
+            File.Copy(Path.Combine(moreImages, "a.png"), Path.Combine(moreImages, "d.png"));
+            File.Copy(Path.Combine(moreImages, "a.png"), Path.Combine(moreImages, "e.png"));
+            Assert.Equal(new[] { "a.WAV", "b.WAV", "c.WAV" },
+                         GenerateRandomMacros.Generate(new[] { moreImages }).Select(m => Path.GetFileName(m.SoundString)).OrderBy(n => n));
             Assert.Empty(GenerateRandomMacros.Generate(new[] { MacroFolder(new Size(4, 4)) }));
         }
 
@@ -143,12 +175,7 @@ namespace MSPANotify.Tests
         [Fact]
         public void MacroPopupSitsByThePointAndALeftClickOpensTheComicThenFadesOut()
         {
-            // The chosen browser is a script that writes down the address it is given.
-            string dir = ProgramFixture.NewFolder();
-            string browser = Path.Combine(dir, "browser"), opened = Path.Combine(dir, "opened");
-            File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" > " + opened + "\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + browser).WaitForExit();
-            Settings.Default.customBrowser = browser;
+            string opened = RecordingBrowser();
             try
             {
                 WinMacro macro = ProgramFixture.Run(() =>
@@ -170,6 +197,25 @@ namespace MSPANotify.Tests
             {
                 Settings.Default.customBrowser = "default";
             }
+        }
+
+        [Fact]
+        public void CustomMacroClickedAgainWhileItsPickerIsOpenIsIgnored()
+        {
+            Settings.Default.customImg = string.Empty;
+            Settings.Default.customSnd = string.Empty;
+            MenuItem custom = ProgramFixture.Run(() => ProgramFixture.Item("Custom Macro"));
+
+            ProgramFixture.Run(() => custom.PerformClick());
+            ProgramFixture.WaitFor(() => ProgramFixture.OpenForms("Open").Length == 1);
+            ProgramFixture.Run(() => custom.PerformClick());
+
+            // Cancelled on its own thread, the picker leaves the macro off.
+            Form picker = ProgramFixture.OpenForms("Open")[0];
+            picker.Invoke((Action)picker.Close);
+            ProgramFixture.WaitFor(() => !MSPACustomMacro.bgw.IsBusy);
+            Assert.False(custom.Checked);
+            Assert.Empty(ProgramFixture.OpenForms("Open"));
         }
 
         [Fact]

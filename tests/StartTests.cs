@@ -2,6 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Xunit;
+using Zhwang.SuperNotifyIcon;
 
 namespace MSPANotify.Tests
 {
@@ -16,6 +17,21 @@ namespace MSPANotify.Tests
             Assert.Equal(new[] { "Check every:", "-", "About the Notifier", "Custom Browser", "Custom Macro", "Check Now", "Fake Check", "DND Mode", "-", "Quit" }, items.Skip(1));
             Assert.StartsWith("Next Check in: ", items[0]);
             Assert.True(ProgramFixture.Run(() => MSPA.ni.NotifyIcon.Visible));
+        }
+
+        [Fact]
+        public void DisposingTheTrayIconHidesItAndReleasesItsHolder()
+        {
+            ProgramFixture.Run(() =>
+            {
+                SuperNotifyIcon icon = MSPASuperIcon.appIcon();
+                NotifyIcon inner = icon.NotifyIcon;
+
+                inner.Dispose();
+
+                Assert.Null(icon.NotifyIcon);
+                Assert.False(inner.Visible);
+            });
         }
 
         [Fact]
