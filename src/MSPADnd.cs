@@ -78,7 +78,7 @@ namespace MSPANotify
             MSPA.ni.Icon = MSPA.ni.Icon = Icon.FromHandle(Resources.green.GetHicon());
 
             // Each handler is taken off before it is added, so however many updates come the
-            // next click runs it once; only MouseDown removes itself.
+            // next click runs it once; the first press takes all three off.
             MSPA.ni.NotifyIcon.MouseClick -= ni_MouseClick;
             MSPA.ni.NotifyIcon.MouseClick += new MouseEventHandler(ni_MouseClick);
             MSPA.ni.NotifyIcon.MouseDoubleClick -= ni_MouseDoubleClick;
@@ -90,7 +90,7 @@ namespace MSPANotify
 
         /// <summary>
         /// After the first press the icon goes back to red or black according to DND mode, and the
-        /// handler detaches itself.
+        /// handlers detach themselves.
         /// </summary>
         static void ni_MouseDown(object sender, MouseEventArgs e)
         {
@@ -110,6 +110,8 @@ namespace MSPANotify
             }
 
             ni.MouseDown -= ni_MouseDown;
+            ni.MouseClick -= ni_MouseClick;
+            ni.MouseDoubleClick -= ni_MouseDoubleClick;
 
         }
 
