@@ -53,7 +53,7 @@ namespace MSPANotify
             Settings.Default.Save();
 
 
-            MSPA.ni.Icon = MSPA.ni.Icon = Icon.FromHandle(Resources.black.GetHicon());
+            MSPA.ni.Icon = Icon.FromHandle(Resources.black.GetHicon());
 
         }
 
@@ -75,7 +75,7 @@ namespace MSPANotify
         /// </summary>
         public static void Update()
         {
-            MSPA.ni.Icon = MSPA.ni.Icon = Icon.FromHandle(Resources.green.GetHicon());
+            MSPA.ni.Icon = Icon.FromHandle(Resources.green.GetHicon());
 
             // Each handler is taken off before it is added, so however many updates come the
             // next click runs it once; the first press takes all three off.
