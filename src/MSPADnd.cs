@@ -23,7 +23,7 @@ namespace MSPANotify
                              Tag = "dndmode",
                              Checked = Settings.Default.dndModeOn
                          };
-            mi.Click += new EventHandler(tsmi_Click);
+            mi.Click += new EventHandler(mi_Click);
             return mi;
 
         }
@@ -33,7 +33,7 @@ namespace MSPANotify
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        static void tsmi_Click(object sender, EventArgs e)
+        static void mi_Click(object sender, EventArgs e)
         {
             //Toggle dndModeOn
             var mi = (MenuItem)sender;

@@ -16,7 +16,7 @@ namespace MSPANotify
         {
 
             var mi = new MenuItem("Quit");
-            mi.Click += new EventHandler(tsmi_Click);
+            mi.Click += new EventHandler(mi_Click);
             return mi;
         }
 
@@ -26,7 +26,7 @@ namespace MSPANotify
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        public static void tsmi_Click(object sender, EventArgs e)
+        public static void mi_Click(object sender, EventArgs e)
         {
 
             // Hides the icon first so it does not stay in the tray after the process exits.
