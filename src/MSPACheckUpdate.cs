@@ -29,7 +29,7 @@ namespace MSPANotify
                 checkBGW.DoWork +=
                     new DoWorkEventHandler(MSPAUpdate.bgw_DoWork);
                 checkBGW.RunWorkerCompleted +=
-                    new RunWorkerCompletedEventHandler(MSPAUpdate.bgw_RunWorkerCompleted2);
+                    new RunWorkerCompletedEventHandler(MSPAUpdate.checkBGW_RunWorkerCompleted);
 
                 MSPAUpdate.Checking(checkBGW);
             }

@@ -124,7 +124,7 @@ namespace MSPANotify
         /// Restores the menu and timers after a check, showing a short notice when there was no update
         /// </summary>
 
-        public static void bgw_RunWorkerCompleted2(object sender, RunWorkerCompletedEventArgs e)
+        public static void checkBGW_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             var indArray = (int[])e.Result;
             // Shows a three-second notice by the icon when no new page was found.
