@@ -74,9 +74,9 @@ namespace MSPANotify
                         // The key is the folder plus the name without its extension, so
                         // "c:\m\song.png" and "c:\m\song.mp3" both give "c:\m\song" and are
                         // paired.
-                        string sString = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(img), System.IO.Path.GetFileNameWithoutExtension(img));
-                        string nString = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(snd), System.IO.Path.GetFileNameWithoutExtension(snd));
-                        if (sString == nString)
+                        string imgKey = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(img), System.IO.Path.GetFileNameWithoutExtension(img));
+                        string sndKey = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(snd), System.IO.Path.GetFileNameWithoutExtension(snd));
+                        if (imgKey == sndKey)
                         {
                             returnMacros.Add(new Macro(img, snd));
                             // removes img and sound from list of potential macros
@@ -95,9 +95,9 @@ namespace MSPANotify
                     for (int x = imgs.Count - 1; x >= 0; x--)
                     {
                         string img = imgs[x];
-                        string sString = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(img), System.IO.Path.GetFileNameWithoutExtension(img));
-                        string nString = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(snd), System.IO.Path.GetFileNameWithoutExtension(snd));
-                        if (sString == nString)
+                        string imgKey = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(img), System.IO.Path.GetFileNameWithoutExtension(img));
+                        string sndKey = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(snd), System.IO.Path.GetFileNameWithoutExtension(snd));
+                        if (imgKey == sndKey)
                         {
                             returnMacros.Add(new Macro(img, snd));
                             imgs.RemoveAt(x);

@@ -80,20 +80,20 @@ namespace MSPANotify
 
             }
 
-            var itempan = (TimeSpan)mi.Tag;
+            var itemSpan = (TimeSpan)mi.Tag;
 
             MSPA.log.Debug("Stopwatch time has been changed from: " + MSPA.sw.Elapsed.ToString(@"h\:mm\:ss",
                                                                                         System.Globalization.CultureInfo.CurrentCulture));
             // Takes the time left in the new interval: 5 minutes with 2 elapsed gives a 3-minute
             // interval. If more has elapsed the check is due, so it comes at once; if equal it is
             // the full span.
-            if (itempan > MSPA.sw.Elapsed)
+            if (itemSpan > MSPA.sw.Elapsed)
             {
-                itempan = itempan.Subtract(MSPA.sw.Elapsed);
+                itemSpan = itemSpan.Subtract(MSPA.sw.Elapsed);
             }
-            else if (itempan < MSPA.sw.Elapsed)
+            else if (itemSpan < MSPA.sw.Elapsed)
             {
-                itempan = TimeSpan.FromMilliseconds(1);
+                itemSpan = TimeSpan.FromMilliseconds(1);
             }
 
             MSPA.log.Debug(" to " + MSPA.sw.Elapsed.ToString(@"h\:mm\:ss",
@@ -103,7 +103,7 @@ namespace MSPANotify
                                                                                         System.Globalization.CultureInfo.CurrentCulture));
             // Timer.Interval must be positive; equal times give the full span, so it never reaches
             // zero here.
-            MSPA.ti.Interval = (int)itempan.TotalMilliseconds;
+            MSPA.ti.Interval = (int)itemSpan.TotalMilliseconds;
 
             MSPA.log.Debug(" to " + TimeSpan.FromMilliseconds(MSPA.ti.Interval).ToString(@"h\:mm\:ss",
                                                                                         System.Globalization.CultureInfo.CurrentCulture));
