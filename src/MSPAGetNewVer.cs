@@ -96,10 +96,10 @@ namespace MSPANotify
             // Split treats str1 and str2 as regex patterns, so metacharacters in them change the
             // match. Example: input "a-1.2-b", str1 "a-", str2 "-", index 1 gives "1.2". An index
             // past the last portion throws IndexOutOfRangeException.
-            string holder = Regex.Split(@input, @str1)[index++];
+            string holder = Regex.Split(input, str1)[index];
 
-            if (trim) { return Regex.Split(holder, @str2)[0].Trim(); }
-            return Regex.Split(holder, @str2)[0];
+            if (trim) { return Regex.Split(holder, str2)[0].Trim(); }
+            return Regex.Split(holder, str2)[0];
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace MSPANotify
 
             // Compared part by part, so 0.4.9.10 is older than 0.5.2.7 and 0.5.3 is newer.
             if (System.Reflection.Assembly.GetExecutingAssembly().GetName().Version
-                < new Version(@ver[0])
+                < new Version(ver[0])
                 )
             {
 

@@ -9,7 +9,7 @@ namespace MSPANotify
     public class TaskbarNotifyTest
     {
         public static void Notify()
-        { ;
+        {
             // .Value throws if GetLocation returns null.
             Point iconPosition = MSPA.ni.GetLocation(false).Value;
 

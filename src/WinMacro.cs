@@ -165,7 +165,7 @@ namespace MSPANotify {
                 WindowState = FormWindowState.Normal;
                 t1.Start();
             } catch(Exception e1) {
-                MSPA.log.Debug(e1);;
+                MSPA.log.Debug(e1);
             }
         }
 
