@@ -1,4 +1,3 @@
-using System.Text;
 using System.Windows.Forms;
 
 namespace MSPANotify
@@ -15,7 +14,7 @@ namespace MSPANotify
         public static MenuItem TimerLabel()
         {
             // Placeholder text; the countdown worker replaces it every second.
-            return new MenuItem(new StringBuilder("Next Check in: ").ToString());
+            return new MenuItem("Next Check in: ");
         }
     }
 }

@@ -16,7 +16,7 @@ namespace MSPANotify
             // Shifts left by a quarter of the image width and up by its full height, so the popup
             // sits above the tray icon. This is the same offset WinMacro applies when given a
             // point.
-            Size offset = new Size(Resources.pest_test.Width / 2 / 2, Resources.pest_test.Height);
+            Size offset = new Size(Resources.pest_test.Width / 4, Resources.pest_test.Height);
 
             WinMacro win = new WinMacro(new Macro(String.Empty, String.Empty, Resources.pest_test), Point.Subtract(iconPosition, offset),
                                         "This is\n" + " A test");

@@ -123,8 +123,8 @@ public class TransparentControl : Control
         // Scales the image to fit, keeping its aspect ratio, and centres it. Example: a 200x100
         // control with a 400x100 image gives ratio 0.5, so the image is drawn at 200x50 at (0,25).
         // Image must be set before the first tick.
-        double ratioX = (double) Width/(double) _image.Width;
-        double ratioY = (double) Height/(double) _image.Height;
+        double ratioX = (double) Width/_image.Width;
+        double ratioY = (double) Height/_image.Height;
         double ratio = ratioX < ratioY ? ratioX : ratioY;
         newHeight = Convert.ToInt32(_image.Height*ratio);
         newWidth = Convert.ToInt32(_image.Width*ratio);

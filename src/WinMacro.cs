@@ -120,7 +120,7 @@ namespace MSPANotify {
                         if (pt != null) {
                             // Same offset as the test notifier: a quarter of the width left, the
                             // full height up from the given point.
-                            Size ourSize = new Size(box.Image.Width / 2 / 2, box.Image.Height);
+                            Size ourSize = new Size(box.Image.Width / 4, box.Image.Height);
                             Location = Point.Subtract((Point)pt, ourSize);
                         } else {
                             // default

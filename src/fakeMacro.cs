@@ -17,7 +17,7 @@ namespace MSPANotify
             while (n > 1)
             {
                 n--;
-                int k = (ThreadSafeRandom.ThisThreadsRandom.Next(n + 1));
+                int k = ThreadSafeRandom.ThisThreadsRandom.Next(n + 1);
                 T value = list[k];
                 list[k] = list[n];
                 list[n] = value;
