@@ -20,7 +20,7 @@ namespace MSPANotify
         public static BackgroundWorker bgw = new BackgroundWorker();
 
 
-        //Variables используемое для lock()
+        //Object used for lock()
         private static readonly object _lock = new object();
         public static bool _notExiting = true;
 

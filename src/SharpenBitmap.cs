@@ -84,4 +84,4 @@ namespace MSPANotify {
             return null;
         }//Sharpen
     }//SharpenBitmap
-}//MSPSANotify
+}//MSPANotify

@@ -61,7 +61,7 @@ namespace MSPANotify
                     MSPA.log.Error(e);
                 }//try-catch
             }
-        } // NavigationWebURL
+        } // NavigateWebURL
 
         /// <summary>
         /// Returns DateTime.MinValue on a WebException so callers can tell a failed fetch from a
@@ -131,8 +131,8 @@ namespace MSPANotify
                     using (WebResponse response = webRequest.GetResponse()) {
                         using (TextReader stream = new StreamReader(response.GetResponseStream())) {
                             pageNumber = stream.ReadLine();
-                        }//withusing (StreamReader)
-                    }//withusing (WebResponse)
+                        }//using (StreamReader)
+                    }//using (WebResponse)
                 }//using (PerformanceTester)
                 MSPA.log.Debug("Getting and parsing the RSS took " + String.Format("{0:s\\:fff}", perfTest.Result) + " seconds");
                 GC.Collect();
@@ -147,4 +147,4 @@ namespace MSPANotify
             }
         } // TxtInt
     } // WebComponents
-} // MSPSANotify
+} // MSPANotify

@@ -248,6 +248,6 @@ namespace MSPANotify {
                 sound.Stop();
             }
             Close();
-        }//MacroBo_MouseClick
+        }//MacroBox_MouseClick
     }//WinMacro
 }//MSPANotify
