@@ -77,10 +77,6 @@ namespace MSPANotify
 
         public static void bgw_DoWork(object sender, DoWorkEventArgs e)
         {
-            // e.Result is null on entry, so indArray is always null here; the indexes come from
-            // e.Argument below.
-            int[] indArray = (int[])e.Result;
-
             // A check that throws counts as no update, so RunWorkerCompleted can still read the
             // indexes, restore the menu and restart the timer.
             bool isUpdated = false;
